@@ -1,0 +1,9 @@
+namespace GaltaVan.Util
+{
+	public delegate object CreateObjectHandler();
+
+	public interface IObjectCreator
+	{
+		object newInstance();
+	}
+}

@@ -1,0 +1,18 @@
+namespace GaltaVan.Util
+{
+	public interface IPrimitiveVector
+	{
+		int Count
+		{
+			get;
+		}
+
+		void Clear();
+
+		int Capacity
+		{
+			get;
+			set;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace GaltaVan.NetMemProfiler
+{
+	public enum MemoryShare
+	{
+		Private,
+		PotentiallyShared,
+		Shared
+	}
+}

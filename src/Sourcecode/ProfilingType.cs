@@ -1,0 +1,10 @@
+namespace GaltaVan.NetMemProfiler
+{
+	public enum ProfilingType
+	{
+		None,
+		Application,
+		Service,
+		IIS
+	}
+}

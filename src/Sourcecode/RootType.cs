@@ -1,0 +1,9 @@
+namespace GaltaVan.NetMemProfiler
+{
+	public enum RootType
+	{
+		StaticField,
+		Argument,
+		Local
+	}
+}
