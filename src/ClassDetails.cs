@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.Globalization;
+using GaltaVan.NetMemProfiler.Dialogs;
 
 namespace GaltaVan.NetMemProfiler
 {

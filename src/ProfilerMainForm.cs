@@ -4,10 +4,8 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.ServiceProcess;
-using GaltaVan.NetMemProfiler.Util;
 using GaltaVan.Util;
 using GaltaVan.NetMemProfiler.Dialogs;
-using GaltaVan.NetMemProfiler.Controls;
 using DevComponents.DotNetBar;
 
 namespace GaltaVan.NetMemProfiler

@@ -11,6 +11,7 @@ using Corpub=CorpubProcessLib;
 using GaltaVan.Util;
 using GaltaVan.NetMemProfiler;
 using DevComponents.DotNetBar;
+using GaltaVan.NetMemProfiler.Dialogs;
 
 namespace GaltaVan.NetMemProfiler
 {

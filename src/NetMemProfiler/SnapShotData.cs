@@ -58,6 +58,49 @@ namespace GaltaVan.NetMemProfiler
 			name = String.Format( "Snapshot {0} at {1:d} {2:t}", snapShotNo, snapShotTime, snapShotTime );
 		}
 
+		/// <summary>
+		/// Reads a snapshot written by <see cref="Write"/>. The call stacks written are those changed since the
+		/// previously written snapshot, so they are added to the stacks of <paramref name="previous"/>. The instances
+		/// are added by the caller. When <paramref name="onlyCallStacks"/> is set, the rest is not read.
+		/// </summary>
+		internal SnapShotData( BinaryReader reader, SnapShotData previous, bool onlyCallStacks )
+		{
+			this.classCallStacks = previous != null ? (Hashtable) previous.classCallStacks.Clone() : new Hashtable();
+			this.classCallStackLiveInstances = new Hashtable();
+			this.snapShotClassInfos = new GaltaVan.Util.IntPtrHashtable();
+
+			name = reader.ReadString();
+			comment = reader.ReadString();
+
+			accumulatedRuntime = new TimeSpan( reader.ReadInt64() );
+			snapShotTime = new DateTime( reader.ReadInt64() );
+
+			snapShotNo = reader.ReadInt32();
+			gcCount = reader.ReadInt32();
+
+			// The totals are counted again as the instances are added.
+			reader.ReadInt32();
+			reader.ReadInt64();
+
+			int stackCount = reader.ReadInt32();
+			for( int i = 0; i < stackCount; i++ )
+			{
+				SnapShotClassCallStack snapShotStack = new SnapShotClassCallStack( reader );
+				classCallStacks[new ClassCallStackKey( snapShotStack.ClassId, snapShotStack.StackId )] = snapShotStack;
+			}
+
+			if( onlyCallStacks )
+				return;
+
+			physicalMemoryEntries = new MemoryEntry[reader.ReadInt32()];
+			for( int i = 0; i < physicalMemoryEntries.Length; i++ )
+				physicalMemoryEntries[i] = new MemoryEntry( reader );
+
+			committedMemoryEntries = new MemoryEntry[reader.ReadInt32()];
+			for( int i = 0; i < committedMemoryEntries.Length; i++ )
+				committedMemoryEntries[i] = new MemoryEntry( reader );
+		}
+
 		internal void AddInstance( ObjectInfo objInfo )
 		{
 			nint typeId = objInfo.ClassId;

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Thread = System.Threading.Thread;
+using GaltaVan.NetMemProfiler.Dialogs;
 
 namespace GaltaVan.NetMemProfiler
 {
