@@ -18,7 +18,7 @@ namespace GaltaVan.NetMemProfiler.Tests
 
 				Assert.Equal(2, client.CurrentSnapShot.SnapShotNumber);
 				Assert.Equal(1, client.PreviousSnapShot.SnapShotNumber);
-				Assert.Equal(4, client.CurrentSnapShot.TotalInstancesCount);
+				Assert.Equal(5, client.CurrentSnapShot.TotalInstancesCount);
 
 				ClassInfo[] classes = profiling.Session.CompareSnapshots(client.CurrentSnapShot, client.PreviousSnapShot, client.CurrentObjects);
 				ClassInfo customers = Profiling.Find(classes, "Demo.Customer");
@@ -27,7 +27,7 @@ namespace GaltaVan.NetMemProfiler.Tests
 				Assert.Equal(2, strings.AllocatedInstancesCount);
 				Assert.Equal(80, strings.AllocatedBytesCount);
 				Assert.Equal(80, strings.PrevTotalSize);
-				Assert.Equal(1, Profiling.Find(classes, "Demo.Order").NewInstancesCount);
+				Assert.Equal(2, Profiling.Find(classes, "Demo.Order").NewInstancesCount);
 
 				// Referees are linked from the references, and the roots arrive with their objects.
 				ObjectInfo name = (ObjectInfo)client.CurrentObjects[4];

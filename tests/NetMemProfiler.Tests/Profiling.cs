@@ -12,7 +12,8 @@ namespace GaltaVan.NetMemProfiler.Tests
 	{
 		internal static readonly string Folder = AppDomain.CurrentDomain.BaseDirectory;
 
-		// Two snapshots: the list (1) keeps customer 2 and drops customer 3 and its name (5); order 6 is new.
+		// Two snapshots: the list (1) keeps customer 2 and drops customer 3 and its name (5); orders 6 and 7 are new,
+		// 7 loaded by Load called from the customer's .ctor (stack 103).
 		internal const string Heap = @"
 class 1 System.String
 class 2 Demo.Customer
@@ -25,6 +26,7 @@ field 20 2 All
 stack 100 11 12
 stack 101 10 12
 stack 102 12
+stack 103 11 10 12
 alloc 4 102 1 24
 alloc 2 101 2 48
 alloc 1 100 5 200
@@ -39,10 +41,12 @@ gc 1
 collect
 alloc 3 100 3 96
 alloc 1 101 2 80
+alloc 3 103 1 32
 object 1 4 102 24 0 2
 object 2 2 101 24 0 4
 object 4 1 100 40 0
 object 6 3 100 32 2
+object 7 3 103 32 2
 root 1
 staticroot 1 20
 root 6
@@ -81,6 +85,26 @@ collect
 			Client.CollectHeapSnapshot((source, e) => finished.Set());
 			Assert.True(finished.WaitOne(30000));
 			WaitFor(ProfilerState.Running);
+		}
+
+		/// <summary>
+		/// Profiles the heap, saving each of its snapshots, and returns the session file written.
+		/// </summary>
+		internal static string SaveSession(string heap, int snapShots)
+		{
+			string fileName = Path.GetTempFileName();
+			using (Profiling profiling = new Profiling(heap))
+			{
+				ProfilerSessionFile sessionFile = new ProfilerSessionFile();
+				for (int i = 0; i < snapShots; i++)
+				{
+					profiling.Collect();
+					sessionFile.WriteSnapShot(profiling.Client.CurrentSnapShot, profiling.Client.CurrentObjects.Values);
+				}
+				sessionFile.WriteSession(profiling.Session, fileName);
+				sessionFile.Close();
+			}
+			return fileName;
 		}
 
 		internal static ClassInfo Find(ClassInfo[] classes, string name)
