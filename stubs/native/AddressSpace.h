@@ -47,12 +47,12 @@ static void LoadAddressSpace(void)
     while (fgets(line, sizeof line, file) != NULL)
     {
         char word[16], kind[16];
-        int base, size, protect, count, share;
+        long base, size, protect, count, share;
         Region *region = &regions[regionCount];
         if (sscanf(line, "%15s", word) != 1)
             continue;
         if (strcmp(word, "region") == 0 && regionCount < MAX_REGIONS &&
-            sscanf(line, "%*s %i %i %i %15s %255s", &base, &size, &protect, kind, region->name) >= 4)
+            sscanf(line, "%*s %li %li %li %15s %255s", &base, &size, &protect, kind, region->name) >= 4)
         {
             region->base = base;
             region->size = size;
@@ -62,7 +62,7 @@ static void LoadAddressSpace(void)
                 region->name[0] = 0;
             regionCount++;
         }
-        else if (strcmp(word, "resident") == 0 && sscanf(line, "%*s %i %i %i", &base, &count, &share) == 3)
+        else if (strcmp(word, "resident") == 0 && sscanf(line, "%*s %li %li %li", &base, &count, &share) == 3)
         {
             /* A working-set entry: the page address, the share count in bits 5-7 and the shared bit 0x100. */
             uint32_t attributes = share > 0 ? 0x100u | ((uint32_t)(share > 7 ? 7 : share) << 5) : 0;
