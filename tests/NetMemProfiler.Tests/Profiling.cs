@@ -114,8 +114,17 @@ collect
 
 		public void Dispose()
 		{
-			if (Client.ProfiledProcess != null && !Client.ProfiledProcess.HasExited)
-				Client.ProfiledProcess.Kill();
+			if (Client.ProfiledProcess != null && !Client.ProfiledProcess.WaitForExit(0))
+			{
+				try
+				{
+					Client.ProfiledProcess.Kill();
+				}
+				catch (System.ComponentModel.Win32Exception)
+				{
+					// It ended meanwhile.
+				}
+			}
 			Client.Dispose();
 			File.Delete(heapFile);
 		}

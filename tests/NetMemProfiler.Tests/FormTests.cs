@@ -1,0 +1,103 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using GaltaVan.NetMemProfiler.Dialogs;
+using Xunit;
+
+namespace GaltaVan.NetMemProfiler.Tests
+{
+	public class FormTests
+	{
+		private static T Get<T>(object form, string name)
+		{
+			return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		}
+
+		private static ToolStripItem Find(ToolStripItemCollection items, string name)
+		{
+			foreach (ToolStripItem item in items)
+			{
+				if (item.Name == name)
+					return item;
+				ToolStripMenuItem menuItem = item as ToolStripMenuItem;
+				ToolStripItem found = menuItem != null ? Find(menuItem.DropDownItems, name) : null;
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void MenuCommandsReachTheFormAndShowItsState()
+		{
+			string fileName = Profiling.SaveSession(Profiling.Heap, 2);
+			using (ProfilerMainForm form = new ProfilerMainForm(new string[0]))
+			{
+				form.Show();
+				form.OpenSessionFile(fileName);
+				ListView classes = Get<ListView>(form, "classesListView");
+				Assert.Equal(4, classes.Items.Count);
+				Assert.Equal("Number of instances: 5 (+5)", Get<StatusBarPanel>(form, "numInstancesPanel").Text);
+
+				ComboBox compareWith = Get<ComboBox>(form, "compareWithCombo");
+				compareWith.SelectedIndex = 0;
+				Assert.Equal("Number of instances: 5 (-0)", Get<StatusBarPanel>(form, "numInstancesPanel").Text.Replace("(+0)", "(-0)"));
+
+				ToolStripMenuItem newOrRemoved = (ToolStripMenuItem)Find(form.MainMenuStrip.Items, "itemNewOrRemoved");
+				newOrRemoved.PerformClick();
+				Assert.Equal(3, classes.Items.Count);
+				Assert.True(newOrRemoved.Checked);
+				Assert.False(((ToolStripMenuItem)Find(form.MainMenuStrip.Items, "itemNoFilter")).Checked);
+
+				Find(form.MainMenuStrip.Items, "itemPerSec").PerformClick();
+				Assert.Equal("Allocs", Get<ColumnHeader>(form, "classesAllocsPerSecColumn").Text);
+
+				// Not profiling: the toolbar's Stop and Collect are greyed like the menu's.
+				ToolStrip toolbar = (ToolStrip)form.MainMenuStrip.Parent.Controls[0];
+				Assert.False(Find(toolbar.Items, "itemStop").Enabled);
+				Assert.False(Find(toolbar.Items, "itemCollect").Enabled);
+			}
+			File.Delete(fileName);
+		}
+
+		[Fact]
+		public void ManagedProcessesAreListedFirst()
+		{
+			using (ProfilerMainForm form = new ProfilerMainForm(new string[0]))
+			{
+				ProcessInfo[] processes = (ProcessInfo[])typeof(ProfilerMainForm).GetMethod("GetProcesses", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(form, new object[] { false });
+
+				int self = Array.FindIndex(processes, p => p.Pid == Process.GetCurrentProcess().Id);
+				Assert.True(processes[self].IsDotNetProcess);
+				Assert.True(Array.FindLastIndex(processes, p => p.IsDotNetProcess) < Array.FindIndex(processes, p => !p.IsDotNetProcess));
+			}
+		}
+
+		[Fact]
+		public void SettingsAreKeptOnlyOnOK()
+		{
+			bool setting = ProfilerSettings.EnableDelayedObjectCleanup;
+			try
+			{
+				foreach (DialogResult result in new[] { DialogResult.Cancel, DialogResult.OK })
+				{
+					using (SettingsForm form = new SettingsForm())
+					{
+						form.Show();
+						Get<CheckBox>(form, "delayedCleanupCheckBox").Checked = !setting;
+						form.DialogResult = result;
+						form.Close();
+					}
+					Assert.Equal(result == DialogResult.OK ? !setting : setting, ProfilerSettings.EnableDelayedObjectCleanup);
+				}
+			}
+			finally
+			{
+				ProfilerSettings.EnableDelayedObjectCleanup = setting;
+			}
+		}
+	}
+}
