@@ -139,7 +139,7 @@ namespace GaltaVan.NetMemProfiler
 		internal void AddReferee( uint objectNo )
 		{
 			if( refereesCount == referees.Length )
-				referees = (uint[]) Grow( referees, typeof( uint ) );
+				Array.Resize( ref referees, referees.Length * 2 + 2 );
 			referees[refereesCount++] = objectNo;
 		}
 
@@ -173,7 +173,7 @@ namespace GaltaVan.NetMemProfiler
 		internal void AddIdentifiedRootReferee( RootReferee referee )
 		{
 			if( identifiedRootRefereesCount == identifiedRootReferees.Length )
-				identifiedRootReferees = (RootReferee[]) Grow( identifiedRootReferees, typeof( RootReferee ) );
+				Array.Resize( ref identifiedRootReferees, identifiedRootReferees.Length * 2 + 2 );
 			identifiedRootReferees[identifiedRootRefereesCount++] = referee;
 		}
 
@@ -192,13 +192,6 @@ namespace GaltaVan.NetMemProfiler
 			RootReferee[] result = new RootReferee[identifiedRootRefereesCount];
 			Array.Copy( identifiedRootReferees, result, identifiedRootRefereesCount );
 			return result;
-		}
-
-		private static Array Grow( Array array, Type elementType )
-		{
-			Array newArray = Array.CreateInstance( elementType, array.Length * 2 + 2 );
-			Array.Copy( array, newArray, array.Length );
-			return newArray;
 		}
 	}
 }
