@@ -133,21 +133,12 @@ namespace GaltaVan.NetMemProfiler.Tests
 		[Fact]
 		public void WithoutRootIdentificationNoIdentifiedRootsArrive()
 		{
-			bool setting = ProfilerSettings.EnableRootIdentification;
-			ProfilerSettings.EnableRootIdentification = false;
-			try
+			using (Profiling profiling = new Profiling(Profiling.Heap, false))
 			{
-				using (Profiling profiling = new Profiling(Profiling.Heap))
-				{
-					profiling.Collect();
-					ObjectInfo list = (ObjectInfo)profiling.Client.CurrentObjects[1];
-					Assert.Equal(1, list.RootRefereesCount);
-					Assert.Equal(0, list.IdentifiedRootRefereesCount);
-				}
-			}
-			finally
-			{
-				ProfilerSettings.EnableRootIdentification = setting;
+				profiling.Collect();
+				ObjectInfo list = (ObjectInfo)profiling.Client.CurrentObjects[1];
+				Assert.Equal(1, list.RootRefereesCount);
+				Assert.Equal(0, list.IdentifiedRootRefereesCount);
 			}
 		}
 	}

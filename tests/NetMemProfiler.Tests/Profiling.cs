@@ -61,13 +61,23 @@ collect
 		private readonly string heapFile = Path.GetTempFileName();
 		private readonly AutoResetEvent stateChanged = new AutoResetEvent(false);
 
-		internal Profiling(string heap)
+		/// <param name="identifyRoots">The "Identify roots" setting that the profiling starts with; the user's own is put back once it runs.</param>
+		internal Profiling(string heap, bool identifyRoots = true)
 		{
 			File.WriteAllText(heapFile, heap);
 			Client = new ProfilerClient(ProfilingType.Application, Session, Path.Combine(Folder, "ProfiledApp.exe"), "\"" + heapFile + "\"");
 			Client.ProfilerStateChanged += (source, e) => { State = e.State; StateInfo = e.StateInfo; stateChanged.Set(); };
-			Client.Start();
-			WaitFor(ProfilerState.Running);
+			bool setting = ProfilerSettings.EnableRootIdentification;
+			ProfilerSettings.EnableRootIdentification = identifyRoots;
+			try
+			{
+				Client.Start();
+				WaitFor(ProfilerState.Running);
+			}
+			finally
+			{
+				ProfilerSettings.EnableRootIdentification = setting;
+			}
 		}
 
 		internal void WaitFor(ProfilerState state)
