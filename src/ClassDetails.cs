@@ -307,6 +307,7 @@ namespace GaltaVan.NetMemProfiler
 					catch( ProfilerException ex )
 					{
 						ShowProfilerError( ex );
+						this.currentClassDetailsClass = null;
 						ClearClassDetails();
 					}
 				}
@@ -623,11 +624,11 @@ namespace GaltaVan.NetMemProfiler
 				this.programArguments = "";
 
 				ProfilerSettings.LastProfiledAppFolder = System.IO.Path.GetDirectoryName( this.openFileDialog.FileName );
-			}	
 
-			ResetProfiler();
+				ResetProfiler();
 
-			UpdateUI();
+				UpdateUI();
+			}
 		}
 
 		private void BrowseService()

@@ -58,6 +58,13 @@ namespace GaltaVan.NetMemProfiler.Tests
 				ToolStrip toolbar = (ToolStrip)form.MainMenuStrip.Parent.Controls[0];
 				Assert.False(Find(toolbar.Items, "itemStop").Enabled);
 				Assert.False(Find(toolbar.Items, "itemCollect").Enabled);
+
+				// Cancelling Profile application keeps the open session.
+				Timer cancel = new Timer { Interval = 500 };
+				cancel.Tick += (sender, e) => { cancel.Stop(); Application.OpenForms[Application.OpenForms.Count - 1].Close(); };
+				cancel.Start();
+				Find(toolbar.Items, "itemProfileApplication").PerformClick();
+				Assert.Equal(3, classes.Items.Count);
 			}
 			File.Delete(fileName);
 		}
