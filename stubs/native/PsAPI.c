@@ -8,7 +8,7 @@ static int IsTrimmed(void)
     return trimmed != NULL && strcmp(trimmed, AddressSpacePath()) == 0;
 }
 
-/* buffer[0] gets the number of pages; as many as fit follow it. */
+/* buffer[0] gets the number of pages; as many as fit follow it, and it fails when not all of them fit. */
 int QueryWorkingSet(void *process, uint32_t *buffer, int size)
 {
     LoadAddressSpace();
@@ -16,7 +16,7 @@ int QueryWorkingSet(void *process, uint32_t *buffer, int size)
     buffer[0] = count;
     for (int i = 0; i < count && i + 1 < size / 4; i++)
         buffer[i + 1] = pages[i];
-    return 1;
+    return count < size / 4;
 }
 
 static Region *FindNamedRegion(void *address, int kind)

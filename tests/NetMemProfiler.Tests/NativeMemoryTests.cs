@@ -45,6 +45,14 @@ resident 0xC0000000 1 0
 		}
 
 		[Fact]
+		public void WorkingSetLargerThanTheFirstBufferIsRead()
+		{
+			UnmanagedMemoryTracker tracker = Tracker("region 0x01000000 0x11170000 0x04 private\nresident 0x01000000 70000 0\n");
+
+			Assert.Equal("Private UnmanagedData  286720000", Entries(tracker.GetPhysicalMemoryInfo()));
+		}
+
+		[Fact]
 		public void TrimmedWorkingSetLeavesOnlyTheDifference()
 		{
 			MemoryEntry[] before = Tracker(AddressSpace + "#trimmed\n").GetPhysicalMemoryInfo();
@@ -55,6 +63,16 @@ resident 0xC0000000 1 0
 			Assert.Empty(after);
 			Assert.Equal(Entries(before).Replace(" 4096", " -4096").Replace(" 8192", " -8192").Replace(" 12288", " -12288"),
 				Entries(UnmanagedMemoryTracker.GetMemDifference(after, before)));
+
+			// Entries read back from a session file match the live ones.
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(stream);
+			Array.ForEach(before, entry => entry.Write(writer));
+			stream.Position = 0;
+			BinaryReader reader = new BinaryReader(stream);
+			MemoryEntry[] saved = Array.ConvertAll(before, entry => new MemoryEntry(reader));
+			Assert.Equal(Entries(before).Replace(" 4096", " 0").Replace(" 8192", " 0").Replace(" 12288", " 0"),
+				Entries(UnmanagedMemoryTracker.GetMemDifference(saved, before)));
 		}
 	}
 }

@@ -60,6 +60,7 @@ namespace GaltaVan.NetMemProfiler
 			type = (MemoryType) reader.ReadInt32();
 			fileName = reader.ReadString();
 			size = reader.ReadInt32();
+			Init(share, type, fileName);
 		}
 		
 		/// <summary>
@@ -81,7 +82,7 @@ namespace GaltaVan.NetMemProfiler
 			this.share = share;
 			this.type = type;
 			this.fileName = fileName!=null ? fileName : "";
-			this.hashCode = (int) share + (int) type*73 + (fileName!=null ? fileName.GetHashCode() : 0);
+			this.hashCode = (int) share + (int) type*73 + this.fileName.GetHashCode();
 		}
 
         /// <summary>

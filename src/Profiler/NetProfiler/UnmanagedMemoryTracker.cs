@@ -305,7 +305,7 @@ namespace GaltaVan.NetMemProfiler
 				{
 					while (true) 
 					{
-						if (QueryWorkingSet(processInfo.Handle, workingSetData, workingSetData.Length*4)) 
+						if (QueryWorkingSet(processInfo.Handle, workingSetData, workingSetData.Length*4) || workingSetData[0] >= ((uint)workingSetData.Length-1)) 
 						{
 							uint length = workingSetData[0];
 							if (length >= ((uint)workingSetData.Length-1)) 
