@@ -364,10 +364,10 @@ namespace GaltaVan.NetMemProfiler
                     ClassCallStack classCallStack = currentFilteredCallStacks[i];
 
 
-                    nint[] functions = classCallStack.CallStack.GetFunctions();
+                    IntPtr[] functions = classCallStack.CallStack.GetFunctions();
                     if (functions.Length == 1)
                     {
-                        nint functionInfo = functions[0];
+                        IntPtr functionInfo = functions[0];
 
                         MethodInfo methodInfo = profilerSession.GetMethodInfo(functionInfo);
                         StaticClassInfo classInfo = methodInfo.ClassInfo;

@@ -103,7 +103,7 @@ namespace GaltaVan.NetMemProfiler
 
 		internal void AddInstance( ObjectInfo objInfo )
 		{
-			nint typeId = objInfo.ClassId;
+			IntPtr typeId = objInfo.ClassId;
 
 			SnapShotClassInfo classInfo = (SnapShotClassInfo) snapShotClassInfos[typeId];
 
@@ -115,7 +115,7 @@ namespace GaltaVan.NetMemProfiler
 
 			classInfo.AddInstance( objInfo );
 
-			nint stackId = objInfo.CallStackId;
+			IntPtr stackId = objInfo.CallStackId;
 
 			workKey.Init( typeId, stackId );
 
@@ -134,7 +134,7 @@ namespace GaltaVan.NetMemProfiler
 			totalBytesAllocated += (long) objInfo.Size;
 		}
 
-		internal void AddClassCallStack( nint classId, nint stackId, int nAllocatedInstances, long nAllocatedBytes )
+		internal void AddClassCallStack( IntPtr classId, IntPtr stackId, int nAllocatedInstances, long nAllocatedBytes )
 		{
 			ClassCallStackKey workKey = new ClassCallStackKey( classId, stackId );
 
@@ -147,13 +147,13 @@ namespace GaltaVan.NetMemProfiler
 					snapShotStack.AllocatedBytesCount + nAllocatedBytes  );
 		}
 
-		internal SnapShotClassCallStack GetSnapShotClassCallStack( nint classId, nint stackId )
+		internal SnapShotClassCallStack GetSnapShotClassCallStack( IntPtr classId, IntPtr stackId )
 		{
 			workKey.Init( classId, stackId );
 			return (SnapShotClassCallStack) classCallStacks[workKey];
 		}
 
-		internal int GetLiveInstancesCount( nint classId, nint stackId )
+		internal int GetLiveInstancesCount( IntPtr classId, IntPtr stackId )
 		{
 			workKey.Init( classId, stackId );
 			ClassCallStackLiveInstances stackLiveInstanceCount = (ClassCallStackLiveInstances) classCallStackLiveInstances[workKey];
@@ -181,15 +181,15 @@ namespace GaltaVan.NetMemProfiler
 
 		private sealed class ClassCallStackKey
 		{
-			nint clsId;
-			nint stackId;
+			IntPtr clsId;
+			IntPtr stackId;
 			int hashCode;
 
 			internal ClassCallStackKey()
 			{
 			}
 
-			internal ClassCallStackKey( nint clsId, nint stackId )
+			internal ClassCallStackKey( IntPtr clsId, IntPtr stackId )
 			{
 				this.clsId = clsId;
 				this.stackId = stackId;
@@ -197,7 +197,7 @@ namespace GaltaVan.NetMemProfiler
 				hashCode = clsId.GetHashCode() + stackId.GetHashCode();
 			}
 
-			internal void Init( nint clsId, nint stackId )
+			internal void Init( IntPtr clsId, IntPtr stackId )
 			{
 				this.clsId = clsId;
 				this.stackId = stackId;
