@@ -57,47 +57,47 @@ namespace GaltaVan.NetMemProfiler
             ListViewItem[] items = new ListViewItem[classes.Length];
             for (int i = 0; i < classes.Length; i++)
             {
-                ClassInfo class1 = classes[i];
+                ClassInfo classInfo = classes[i];
 
                 string allocsStr;
                 string bytesStr;
                 if (this.showPerSec)
                 {
-                    allocsStr = ((double)class1.AllocatedInstancesCount / executedTime.TotalSeconds).ToString("N2", CultureInfo.InvariantCulture);
-                    bytesStr = ((double)class1.AllocatedBytesCount / executedTime.TotalSeconds).ToString("N1", CultureInfo.InvariantCulture);
+                    allocsStr = ((double)classInfo.AllocatedInstancesCount / executedTime.TotalSeconds).ToString("N2", CultureInfo.InvariantCulture);
+                    bytesStr = ((double)classInfo.AllocatedBytesCount / executedTime.TotalSeconds).ToString("N1", CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    allocsStr = class1.AllocatedInstancesCount.ToString("N0", CultureInfo.InvariantCulture);
-                    bytesStr = class1.AllocatedBytesCount.ToString("N0", CultureInfo.InvariantCulture);
+                    allocsStr = classInfo.AllocatedInstancesCount.ToString("N0", CultureInfo.InvariantCulture);
+                    bytesStr = classInfo.AllocatedBytesCount.ToString("N0", CultureInfo.InvariantCulture);
                 }
 
                 ListViewItem lvi = new ListViewItem(
                     new string[] { 
-					                     class1.NamespaceName, 
-					                     class1.Name,
-					                     class1.InstancesCount.ToString("N0", CultureInfo.InvariantCulture),
-					                     class1.NewInstancesCount.ToString("N0", CultureInfo.InvariantCulture),
-					                     class1.RemovedInstancesCount.ToString("N0", CultureInfo.InvariantCulture),
-					                     (class1.NewInstancesCount - class1.RemovedInstancesCount).ToString("N0", CultureInfo.InvariantCulture),
-					                     class1.TotalSize.ToString("N0", CultureInfo.InvariantCulture),
-					                     class1.MaxSize.ToString("N0", CultureInfo.InvariantCulture),
-					                     class1.MinSize.ToString("N0", CultureInfo.InvariantCulture),
-					                     ((long) class1.TotalSize - (long) class1.PrevTotalSize).ToString("N0", CultureInfo.InvariantCulture),
+					                     classInfo.NamespaceName, 
+					                     classInfo.Name,
+					                     classInfo.InstancesCount.ToString("N0", CultureInfo.InvariantCulture),
+					                     classInfo.NewInstancesCount.ToString("N0", CultureInfo.InvariantCulture),
+					                     classInfo.RemovedInstancesCount.ToString("N0", CultureInfo.InvariantCulture),
+					                     (classInfo.NewInstancesCount - classInfo.RemovedInstancesCount).ToString("N0", CultureInfo.InvariantCulture),
+					                     classInfo.TotalSize.ToString("N0", CultureInfo.InvariantCulture),
+					                     classInfo.MaxSize.ToString("N0", CultureInfo.InvariantCulture),
+					                     classInfo.MinSize.ToString("N0", CultureInfo.InvariantCulture),
+					                     ((long) classInfo.TotalSize - (long) classInfo.PrevTotalSize).ToString("N0", CultureInfo.InvariantCulture),
                                          allocsStr,
                                          bytesStr,
                                 });
-                lvi.Tag = class1;
+                lvi.Tag = classInfo;
                 items[i] = lvi;
 
-                total += class1.InstancesCount;
-                newObjects += class1.NewInstancesCount;
-                removed += class1.RemovedInstancesCount;
-                delta += (class1.NewInstancesCount - class1.RemovedInstancesCount);
-                totalSize += class1.TotalSize;
-                deltaSize += (long)class1.TotalSize - (long)class1.PrevTotalSize;
-                allocs += class1.AllocatedInstancesCount;
-                bytes += class1.AllocatedBytesCount;
+                total += classInfo.InstancesCount;
+                newObjects += classInfo.NewInstancesCount;
+                removed += classInfo.RemovedInstancesCount;
+                delta += (classInfo.NewInstancesCount - classInfo.RemovedInstancesCount);
+                totalSize += classInfo.TotalSize;
+                deltaSize += (long)classInfo.TotalSize - (long)classInfo.PrevTotalSize;
+                allocs += classInfo.AllocatedInstancesCount;
+                bytes += classInfo.AllocatedBytesCount;
             }
 
             this.classesListView.Items.AddRange(items);
@@ -401,11 +401,11 @@ namespace GaltaVan.NetMemProfiler
                     }
                 }
 
-                ListViewItem[] items2 = new ListViewItem[items.Count];
-                items.CopyTo(items2);
+                ListViewItem[] listViewItems = new ListViewItem[items.Count];
+                items.CopyTo(listViewItems);
 
 
-                this.methodList.Items.AddRange(items2);
+                this.methodList.Items.AddRange(listViewItems);
             }
             else
             {
