@@ -285,11 +285,11 @@ namespace GaltaVan.NetMemProfiler
                 System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
                 for (int j=0; j < processes.Length; j++)
 				{
-					int pid2 = processes[j].Id;
+					int processId = processes[j].Id;
 					Boolean isManaged = false;
 					for (int k=0; k < pids.Length; k++)
 					{
-						if (pids[k] == pid2)
+						if (pids[k] == processId)
 						{
 							isManaged = true;
 							break;
@@ -297,7 +297,7 @@ namespace GaltaVan.NetMemProfiler
 					}
 
 					Boolean isProfiledProcess = false;
-					if (Profiling && profilerClient.ProfiledProcess.Id == pid2)
+					if (Profiling && profilerClient.ProfiledProcess.Id == processId)
 						isProfiledProcess = true;
 
 					if (isManaged || !onlyManaged)

@@ -119,32 +119,32 @@ namespace GaltaVan.NetMemProfiler
 
             public int Compare(object first, object second)
             {
-                long first2 = 0;
-                long second2 = 0;
+                long firstValue = 0;
+                long secondValue = 0;
 
                 switch (sortIndex)
                 {
                     case 0:
-                        first2 = ((ClassCallStack) first).AllocatedInstancesCount;
-                        second2 = ((ClassCallStack) second).AllocatedInstancesCount;
+                        firstValue = ((ClassCallStack) first).AllocatedInstancesCount;
+                        secondValue = ((ClassCallStack) second).AllocatedInstancesCount;
                         break;
 
                     case 1:
-                        first2 = ((ClassCallStack) first).AllocatedBytesCount;
-                        second2 = ((ClassCallStack) second).AllocatedBytesCount;
+                        firstValue = ((ClassCallStack) first).AllocatedBytesCount;
+                        secondValue = ((ClassCallStack) second).AllocatedBytesCount;
                         break;
 
                     case 2:
-                        first2 = ((ClassCallStack) first).LiveInstancesCount;
-                        second2 = ((ClassCallStack) second).LiveInstancesCount;
+                        firstValue = ((ClassCallStack) first).LiveInstancesCount;
+                        secondValue = ((ClassCallStack) second).LiveInstancesCount;
                         break;
                 }
 
-                if (first2 < second2)
+                if (firstValue < secondValue)
                 {
                     return 1;
                 }
-                if (first2 > second2)
+                if (firstValue > secondValue)
                 {
                     return -1;
                 }

@@ -498,9 +498,9 @@ namespace GaltaVan.NetMemProfiler {
 			totalSize = reader.ReadInt32();
 		}
 
-		internal SnapShotHeader(string name, string commment, int snapShotNo, int snapShotOffset, int objectsOffset, int totalSize) {
+		internal SnapShotHeader(string name, string comment, int snapShotNo, int snapShotOffset, int objectsOffset, int totalSize) {
 			this.name = (name != null ? name : "");
-			this.comment = (commment != null ? commment : "");
+			this.comment = (comment != null ? comment : "");
 			
 			this.snapShotNo = snapShotNo;
 			this.snapShotOffset = snapShotOffset;

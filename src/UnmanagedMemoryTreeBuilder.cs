@@ -77,32 +77,32 @@ namespace GaltaVan.NetMemProfiler
 
         String GetUnmanagedNodeString( String name, int size, int depth)
         {
-            int tl1 = GetTextLength( name );
-            String sizeS = ((size + 512) / 1024).ToString() + "KB";
-            int tl2 = GetTextLength( sizeS );
+            int nameWidth = GetTextLength( name );
+            String sizeText = ((size + 512) / 1024).ToString() + "KB";
+            int sizeWidth = GetTextLength( sizeText );
 
-            int hp = treeView.Width - 2 * SystemInformation.VerticalScrollBarWidth - treeView.Indent*(depth+1);
+            int availableWidth = treeView.Width - 2 * SystemInformation.VerticalScrollBarWidth - treeView.Indent*(depth+1);
 
-            int numSpaces = Math.Max(0,(int)((hp - tl1 - tl2) / spaceWidth + 0.5));
+            int numSpaces = Math.Max(0,(int)((availableWidth - nameWidth - sizeWidth) / spaceWidth + 0.5));
 
-            return name + new string( ' ', numSpaces ) + sizeS;
+            return name + new string( ' ', numSpaces ) + sizeText;
         }
 
         TreeNode CreateManagedHeapsNode( int depth )
         {
-            int size0;
-            int size1;
-            int size2;
-            int size3;
-            int size4;
+            int gen0Size;
+            int gen1Size;
+            int gen2Size;
+            int largeHeapSize;
+            int overheadSize;
 
-            TreeNode gen0Node = CreateManagedHeapNode( "Generation #0", ManagedHeapTypes[0], depth + 2, out size0 );
-            TreeNode gen1Node = CreateManagedHeapNode( "Generation #1", ManagedHeapTypes[1], depth + 2, out size1 );
-            TreeNode gen2Node = CreateManagedHeapNode( "Generation #2", ManagedHeapTypes[2], depth + 2, out size2 );
-            TreeNode largeHeapNode = CreateManagedHeapNode( "Large heap", ManagedHeapTypes[3], depth + 1, out size3 );
-            TreeNode overheadNode = CreateManagedHeapNode( "Overhead", ManagedHeapTypes[4], depth + 1, out size4 );
+            TreeNode gen0Node = CreateManagedHeapNode( "Generation #0", ManagedHeapTypes[0], depth + 2, out gen0Size );
+            TreeNode gen1Node = CreateManagedHeapNode( "Generation #1", ManagedHeapTypes[1], depth + 2, out gen1Size );
+            TreeNode gen2Node = CreateManagedHeapNode( "Generation #2", ManagedHeapTypes[2], depth + 2, out gen2Size );
+            TreeNode largeHeapNode = CreateManagedHeapNode( "Large heap", ManagedHeapTypes[3], depth + 1, out largeHeapSize );
+            TreeNode overheadNode = CreateManagedHeapNode( "Overhead", ManagedHeapTypes[4], depth + 1, out overheadSize );
 
-            int normalHeapSize = size0 + size1 + size2;
+            int normalHeapSize = gen0Size + gen1Size + gen2Size;
 
             TreeNode normalHeapNode = new TreeNode( GetUnmanagedNodeString( "Normal heap", normalHeapSize, depth + 1 ) );
             if ( gen0Node != null )
@@ -112,7 +112,7 @@ namespace GaltaVan.NetMemProfiler
             if ( gen2Node != null )
                 normalHeapNode.Nodes.Add( gen2Node );
 
-            int totalSize = normalHeapSize + size3 + size4;
+            int totalSize = normalHeapSize + largeHeapSize + overheadSize;
 
             TreeNode managedHeapsNode = new TreeNode( GetUnmanagedNodeString( "Managed heaps", totalSize, depth ) );
             managedHeapsNode.Nodes.Add( normalHeapNode );
