@@ -110,7 +110,7 @@ namespace GaltaVan.NetMemProfiler
 		private const int LVM_GETORIGIN = (LVM_FIRST + 41);
 
 		[System.Runtime.InteropServices.DllImport("User32")]
-		private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, NetMemProfiler.ProfilerMainForm.POINT pt);
+		private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, POINT pt);
 		[System.Runtime.InteropServices.DllImport("User32")]
 		private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 

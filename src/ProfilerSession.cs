@@ -374,7 +374,7 @@ namespace GaltaVan.NetMemProfiler
                         bool bFoundEquivalent = false;
                         for( int j = 0; j < i; j++ )
                         {
-                            if ( (IntPtr)functions[j] == functionId )
+                            if ( functions[j] == functionId )
                             {
                                 bFoundEquivalent = true;
                                 break;
@@ -519,7 +519,7 @@ namespace GaltaVan.NetMemProfiler
 
 			while ( nextChildStart < objectQueue.Count )
 			{
-				int generationEnd = nextChildStart;
+				int entryIndex = nextChildStart;
 					
 				RootQueueEntry rqe = (RootQueueEntry)objectQueue[ nextChildStart++ ];
 
@@ -568,7 +568,7 @@ namespace GaltaVan.NetMemProfiler
                     uint refereeNo = referees[j];
 					if ( !usedObjectNos.Contains( (int)refereeNo ) )
 					{
-						objectQueue.Add( new RootQueueEntry( refereeNo, generationEnd ) );
+						objectQueue.Add( new RootQueueEntry( refereeNo, entryIndex ) );
 						usedObjectNos[ (int)refereeNo ] = dummyObject;
 					}
 				}

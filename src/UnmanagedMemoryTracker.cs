@@ -497,8 +497,8 @@ namespace GaltaVan.NetMemProfiler
 					{
 						// Find the first profiler region that starts within the current region
 						profilerRegion = FindProfilerRegion( addr, endAddress );
-						profilerAddr = (uint) (profilerRegion != null ? profilerRegion.StartAddress : 0xffffffff);
-						profilerAddrEnd = (uint) (profilerRegion != null ? profilerAddr+profilerRegion.Length : 0xffffffff);
+						profilerAddr = profilerRegion != null ? profilerRegion.StartAddress : 0xffffffff;
+						profilerAddrEnd = profilerRegion != null ? profilerAddr+profilerRegion.Length : 0xffffffff;
 					}
 				}
 				
@@ -652,7 +652,7 @@ namespace GaltaVan.NetMemProfiler
 						{
 							currAddress = (uint) (int) currMemInfo.AllocationBase;
 							if(VirtualQueryEx(processInfo.Handle, 
-								(uint)currAddress,
+								currAddress,
 								currMemInfo, 
 								(uint) Marshal.SizeOf(typeof(MEMORY_BASIC_INFORMATION)) )==0)
 							{
@@ -665,7 +665,7 @@ namespace GaltaVan.NetMemProfiler
 					}
 
 
-					if(currMemInfo.State == PageSize)
+					if(currMemInfo.State == MEM_COMMIT)
 					{
 						AddRegion(currMemInfo);
 					}
