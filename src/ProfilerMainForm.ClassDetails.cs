@@ -49,16 +49,16 @@ namespace GaltaVan.NetMemProfiler
 
 				switch( filterIndex )
 				{
-					case 0:
+					case ShowAllStacks:
 						add = true;
 						break;
-					case 3:
+					case ShowAlloced:
 						add = callStack.AllocatedInstancesCount > 0;
 						break;
-					case 2:
+					case ShowLive:
 						add = callStack.LiveInstancesCount > 0;
 						break;
-					case 1:
+					case ShowLiveAndAlloced:
 						add = callStack.LiveInstancesCount > 0 || callStack.AllocatedInstancesCount > 0;
 						break;
 				}

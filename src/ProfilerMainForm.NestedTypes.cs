@@ -43,55 +43,55 @@ namespace GaltaVan.NetMemProfiler
                 switch (column)
                 {
                     // Namespace
-                    case 0:
+                    case ClassesColNamespace:
                         return classInfo1.NamespaceName.CompareTo(classInfo2.NamespaceName);
 
                     // Class name
-                    case 1:
+                    case ClassesColName:
                         return classInfo1.Name.CompareTo(classInfo2.Name);
 
                     // Instances
-                    case 2:
+                    case ClassesColTotalInstances:
                         return classInfo1.InstancesCount <= classInfo2.InstancesCount ? 1 : -1;
 
                     // New
-                    case 3:
+                    case ClassesColNewInstances:
                         return classInfo1.NewInstancesCount <= classInfo2.NewInstancesCount ? 1 : -1;
 
                     // Removed
-                    case 4:
+                    case ClassesColRemovedInstances:
                         return classInfo1.RemovedInstancesCount <= classInfo2.RemovedInstancesCount ? 1 : -1;
 
                     // Diff
-                    case 5:
+                    case ClassesColDeltaInstances:
                         int diff1 = classInfo1.NewInstancesCount - classInfo1.RemovedInstancesCount;
                         int diff2 = classInfo2.NewInstancesCount - classInfo2.RemovedInstancesCount;
                         return diff1 <= diff2 ? 1 : -1;
 
                     // Total size
-                    case 6:
+                    case ClassesColTotalSize:
                         return classInfo1.TotalSize <= classInfo2.TotalSize ? 1 : -1;
 
                     // Max Size
-                    case 7:
+                    case ClassesColMaxSize:
                         return classInfo1.MaxSize <= classInfo2.MaxSize ? 1 : -1;
 
                     // Min Size
-                    case 8:
+                    case ClassesColMinSize:
                         return classInfo1.MinSize <= classInfo2.MinSize ? 1 : -1;
 
                     // Size diff
-                    case 9:
+                    case ClassesColDeltaSize:
                         int diffSize1 = classInfo1.TotalSize - classInfo1.PrevTotalSize;
                         int diffSize2 = classInfo2.TotalSize - classInfo2.PrevTotalSize;
                         return diffSize1 <= diffSize2 ? 1 : -1;
 
                     // Created
-                    case 10:
+                    case ClassesColAllocsPerSec:
                         return classInfo1.AllocatedInstancesCount <= classInfo2.AllocatedInstancesCount ? 1 : -1;
 
                     // Created bytes
-                    case 11:
+                    case ClassesColBytesPerSec:
                         return classInfo1.AllocatedBytesCount <= classInfo2.AllocatedBytesCount ? 1 : -1;
 
                     default:
@@ -124,17 +124,17 @@ namespace GaltaVan.NetMemProfiler
 
                 switch (sortIndex)
                 {
-                    case 0:
+                    case StackSortAllocs:
                         firstValue = ((ClassCallStack) first).AllocatedInstancesCount;
                         secondValue = ((ClassCallStack) second).AllocatedInstancesCount;
                         break;
 
-                    case 1:
+                    case StackSortBytes:
                         firstValue = ((ClassCallStack) first).AllocatedBytesCount;
                         secondValue = ((ClassCallStack) second).AllocatedBytesCount;
                         break;
 
-                    case 2:
+                    case StackSortInstances:
                         firstValue = ((ClassCallStack) first).LiveInstancesCount;
                         secondValue = ((ClassCallStack) second).LiveInstancesCount;
                         break;
@@ -176,11 +176,11 @@ namespace GaltaVan.NetMemProfiler
                 switch (column)
                 {
                     // ID
-                    case 0:
+                    case ClassDetailsColInstance:
                         return objectInfo1.ObjectNo >= objectInfo2.ObjectNo ? 1 : -1;
 
                     // Ref.
-                    case 1:
+                    case ClassDetailsColReferencedCount:
                         int referees1 = objectInfo1.RefereesCount +
                                         objectInfo1.IdentifiedRootRefereesCount +
                                         objectInfo1.RootRefereesCount;
@@ -190,13 +190,13 @@ namespace GaltaVan.NetMemProfiler
                         return referees1 <= referees2 ? 1 : -1;
 
                     // Size
-                    case 2:
+                    case ClassDetailsColSize:
                         if (objectInfo1.Size <= objectInfo2.Size)
                             return 1;
                         return -1;
 
                     // Age
-                    case 3:
+                    case ClassDetailsColAge:
                         if (objectInfo1.GetAge(owner.currentSnapShotData.GcCount) >=
                             objectInfo2.GetAge(owner.currentSnapShotData.GcCount))
                             return 1;
@@ -228,15 +228,15 @@ namespace GaltaVan.NetMemProfiler
                 switch (column)
                 {
                     // Mode
-                    case 0:
-                        return String.Compare(itemFirst.SubItems[0].ToString(), itemSecond.SubItems[0].ToString());
+                    case InstanceDetailsColNamespace:
+                        return String.Compare(itemFirst.SubItems[InstanceDetailsColNamespace].ToString(), itemSecond.SubItems[InstanceDetailsColNamespace].ToString());
 
                     // Description
-                    case 1:
-                        return String.Compare(itemFirst.SubItems[1].ToString(), itemSecond.SubItems[1].ToString());
+                    case InstanceDetailsColName:
+                        return String.Compare(itemFirst.SubItems[InstanceDetailsColName].ToString(), itemSecond.SubItems[InstanceDetailsColName].ToString());
 
                     // Address
-                    case 2:
+                    case InstanceDetailsColInstanceField:
 
                         // Match on actual IDs if possible
                         if (objectInfoFirst != null)
@@ -255,7 +255,7 @@ namespace GaltaVan.NetMemProfiler
                         }
 
                         // Fallback on address text sorting
-                        return String.Compare(itemFirst.SubItems[2].ToString(), itemSecond.SubItems[2].ToString());
+                        return String.Compare(itemFirst.SubItems[InstanceDetailsColInstanceField].ToString(), itemSecond.SubItems[InstanceDetailsColInstanceField].ToString());
 
                     default:
                         return -1;
@@ -327,15 +327,15 @@ namespace GaltaVan.NetMemProfiler
                 switch (column)
                 {
                     // Namespace
-                    case 0:
+                    case StackDetailsColNamespace:
                         return String.Compare(callStackFirst.NamespaceName, callStackSecond.NamespaceName);
 
                     // Class
-                    case 1:
+                    case StackDetailsColName:
                         return String.Compare(callStackFirst.ClassName, callStackSecond.ClassName);
 
                     // Live
-                    case 2:
+                    case StackDetailsColLive:
                         if (callStackFirst.LiveInstancesCount > callStackSecond.LiveInstancesCount)
                             return -1;
                         if (callStackFirst.LiveInstancesCount < callStackSecond.LiveInstancesCount)
@@ -343,7 +343,7 @@ namespace GaltaVan.NetMemProfiler
                         return 0;
 
                     // Allocated
-                    case 3:
+                    case StackDetailsColAllocs:
                         if (callStackFirst.AllocatedInstancesCount > callStackSecond.AllocatedInstancesCount)
                             return -1;
                         if (callStackFirst.AllocatedInstancesCount < callStackSecond.AllocatedInstancesCount)
@@ -351,7 +351,7 @@ namespace GaltaVan.NetMemProfiler
                         return 0;
 
                     // Bytes
-                    case 4:
+                    case StackDetailsColBytes:
                         if (callStackFirst.AllocatedBytesCount > callStackSecond.AllocatedBytesCount)
                             return -1;
                         if (callStackFirst.AllocatedBytesCount < callStackSecond.AllocatedBytesCount)
@@ -392,13 +392,13 @@ namespace GaltaVan.NetMemProfiler
 
                 switch (column)
                 {
-                    case 0:
-                    case 1:
-                    case 2:
+                    case MethodColNamespace:
+                    case MethodColClassName:
+                    case MethodColName:
                         return String.Compare(itemFirst.SubItems[column].ToString(), itemSecond.SubItems[column].ToString());
 
                     // Live
-                    case 3:
+                    case MethodColLive:
                         if (callStackFirst.LiveInstancesCount > callStackSecond.LiveInstancesCount)
                             return -1;
                         if (callStackFirst.LiveInstancesCount < callStackSecond.LiveInstancesCount)
@@ -406,7 +406,7 @@ namespace GaltaVan.NetMemProfiler
                         return 0;
 
                     // Allocated
-                    case 4:
+                    case MethodColAllocs:
                         if (callStackFirst.AllocatedInstancesCount > callStackSecond.AllocatedInstancesCount)
                             return -1;
                         if (callStackFirst.AllocatedInstancesCount < callStackSecond.AllocatedInstancesCount)
@@ -414,7 +414,7 @@ namespace GaltaVan.NetMemProfiler
                         return 0;
 
                     // Bytes
-                    case 5:
+                    case MethodColBytes:
                         if (callStackFirst.AllocatedBytesCount > callStackSecond.AllocatedBytesCount)
                             return -1;
                         if (callStackFirst.AllocatedBytesCount < callStackSecond.AllocatedBytesCount)

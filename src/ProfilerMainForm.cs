@@ -395,10 +395,10 @@ namespace GaltaVan.NetMemProfiler
 			this.stackDetailsComparer = new CallStackDetailsItemComparer();
 			this.methodItemComparer = new MethodItemComparer();
 
-			this.showAllocsCombo.SelectedIndex = 1;
-			this.sortStackByCombo.SelectedIndex = 0;
-			this.allShowAllocsCombo.SelectedIndex = 1;
-			this.allSortStacksCombo.SelectedIndex = 0;
+			this.showAllocsCombo.SelectedIndex = ShowLiveAndAlloced;
+			this.sortStackByCombo.SelectedIndex = StackSortAllocs;
+			this.allShowAllocsCombo.SelectedIndex = ShowLiveAndAlloced;
+			this.allSortStacksCombo.SelectedIndex = StackSortAllocs;
 						Application.Idle += new EventHandler(Application_Idle);
 		}
 
