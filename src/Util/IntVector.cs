@@ -129,7 +129,7 @@ namespace GaltaVan.Util
 
 		public void Remove(int value)
 		{
-			for (int index = nElements; --index >= 0;)
+			for (int index = 0; index < nElements; index++)
 			{
 				if (elements[index] == value)
 				{
