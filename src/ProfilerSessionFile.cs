@@ -44,11 +44,16 @@ namespace GaltaVan.NetMemProfiler {
 		public ProfilerSessionFile(string fileName) {
 			this.fileName = fileName;
 
-			fileStream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read);
+			fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
 			reader = new BinaryReader(fileStream);
 
-			ReadHeaders();
+			try {
+				ReadHeaders();
+			} catch {
+				fileStream.Close();
+				throw;
+			}
 		}
 
 		public static void CleanupLeftOverFiles() {
@@ -83,7 +88,10 @@ namespace GaltaVan.NetMemProfiler {
 					File.Delete(fileName);
 				}
 			} catch (Exception) {
-			} finally {
+				// Keep the file in the registry, so that CleanupLeftOverFiles deletes it later
+				return;
+			}
+			{
 				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProfilerSettings.BaseKeyName)) {
 					string[] files = (string[])key.GetValue("TemporarySessionFiles", new string[0]);
 					if (files.Length > 0) {

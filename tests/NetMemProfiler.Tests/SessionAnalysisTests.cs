@@ -95,7 +95,11 @@ namespace GaltaVan.NetMemProfiler.Tests
 			string other = Path.GetTempFileName();
 			File.WriteAllText(other, "not a session");
 			Assert.Throws<IOException>(() => new ProfilerSessionFile(other));
+			new FileStream(other, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 			File.Delete(other);
+
+			Assert.Throws<FileNotFoundException>(() => new ProfilerSessionFile(other));
+			Assert.False(File.Exists(other));
 		}
 	}
 }
