@@ -143,11 +143,13 @@ namespace GaltaVan.NetMemProfiler
                 {
                     if ((defSnapShotData == null) || (defSnapShotData.SnapShotNumber != comboItem.SnapShotHeader.SnapShotNumber))
                     {
-                        if (updateObjects)
-                            currentObjects = new IntHashtable((currentObjects != null) ? currentObjects.Count : 10000);
+                        IntHashtable objects = updateObjects ? new IntHashtable((currentObjects != null) ? currentObjects.Count : 10000) : null;
 
-                        return profilerSessionFile.ReadSnapShot(comboItem.SnapShotHeader,
-                            updateObjects ? currentObjects : null, profilerSession);
+                        SnapShotData snapShotData = profilerSessionFile.ReadSnapShot(comboItem.SnapShotHeader,
+                            objects, profilerSession);
+                        if (updateObjects)
+                            currentObjects = objects;
+                        return snapShotData;
                     }
                 }
                 catch (IOException)
@@ -300,16 +302,24 @@ namespace GaltaVan.NetMemProfiler
 					if (Profiling && profilerClient.ProfiledProcess.Id == processId)
 						isProfiledProcess = true;
 
-					if (isManaged || !onlyManaged)
-                        procList.Add(new ProcessInfo(processes[j], isProfiledProcess, isManaged));
+					try
+					{
+						if (isManaged || !onlyManaged)
+							procList.Add(new ProcessInfo(processes[j], isProfiledProcess, isManaged));
+					}
+					catch (InvalidOperationException)
+					{
+						// Ignore, the process has exited since it was listed
+					}
 				}
                 procList.Sort(new ProcessComparer());
                 ProcessInfo[] procArray = new ProcessInfo[procList.Count];
                 procList.CopyTo(procArray);
                 return procArray;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(this, "Failed to list the processes: " + ex.Message, ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return new ProcessInfo[0];
             }
 		}
@@ -409,7 +419,7 @@ namespace GaltaVan.NetMemProfiler
 			unmanagedProcessList.Items.Clear();
 			unmanagedProcessList.Items.AddRange(procList);
 
-			if (hasSelectedPid)
+			if (hasSelectedPid && procList.Length > 0)
 			{
 				int index = 0;
 				for (int i=0; i < procList.Length; i++)
@@ -533,8 +543,9 @@ namespace GaltaVan.NetMemProfiler
             {
                 Process.Start( startInfo );
             }
-            catch (System.ComponentModel.Win32Exception)
+            catch (System.ComponentModel.Win32Exception ex)
             {
+                MessageBox.Show(this, "Failed to open the manual: " + ex.Message, ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

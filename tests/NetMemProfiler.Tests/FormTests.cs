@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using GaltaVan.NetMemProfiler.Dialogs;
+using GaltaVan.Util;
 using Xunit;
 
 namespace GaltaVan.NetMemProfiler.Tests
@@ -65,6 +66,18 @@ namespace GaltaVan.NetMemProfiler.Tests
 				cancel.Start();
 				Find(toolbar.Items, "itemProfileApplication").PerformClick();
 				Assert.Equal(3, classes.Items.Count);
+
+				// A snapshot that can no longer be read leaves the shown one with its objects.
+				int objects = Get<IntHashtable>(form, "currentObjects").Count;
+				Process.Start("truncate", "-s 0 \"" + fileName + "\"").WaitForExit();
+				cancel.Start();
+				Get<ComboBox>(form, "compareSnapShotCombo").SelectedIndex = 1;
+				Assert.Equal(objects, Get<IntHashtable>(form, "currentObjects").Count);
+
+				// A manual that cannot be opened is reported.
+				cancel.Start();
+				Find(form.MainMenuStrip.Items, "itemManual").PerformClick();
+				Assert.False(cancel.Enabled);
 			}
 			File.Delete(fileName);
 		}
