@@ -501,8 +501,8 @@ namespace GaltaVan.NetMemProfiler
 
 			if (this.firstIdle)
 			{
-				this.CheckArguments();
 				this.firstIdle = false;
+				this.CheckArguments();
 			}
 		}
 

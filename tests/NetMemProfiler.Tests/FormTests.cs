@@ -80,6 +80,24 @@ namespace GaltaVan.NetMemProfiler.Tests
 				Assert.False(cancel.Enabled);
 			}
 			File.Delete(fileName);
+
+			// A session file given at start that cannot be opened shows its message once.
+			using (ProfilerMainForm form = new ProfilerMainForm(new string[] { "missing.prfsession" }))
+			{
+				int boxes = 0;
+				Timer close = new Timer { Interval = 500 };
+				close.Tick += (sender, e) =>
+				{
+					close.Stop();
+					boxes = Application.OpenForms.Count - 1;
+					for (int i = Application.OpenForms.Count - 1; i > 0; i--)
+						Application.OpenForms[i].Close();
+				};
+				close.Start();
+				form.Show();
+				Application.RaiseIdle(EventArgs.Empty);
+				Assert.Equal(1, boxes);
+			}
 		}
 
 		[Fact]
